@@ -4,6 +4,9 @@ using Android.Content;
 
 namespace KaizenMobileTimer.Platforms.Android;
 
+[BroadcastReceiver(Permission = "android.permission.BIND_DEVICE_ADMIN", Exported = true)]
+[MetaData("android.app.device_admin", Resource = "@xml/device_admin")]
+[IntentFilter(["android.app.action.DEVICE_ADMIN_ENABLED"])]
 public class KaizenDeviceAdmin : DeviceAdminReceiver
 {
     public override void OnEnabled(Context context, Intent intent)

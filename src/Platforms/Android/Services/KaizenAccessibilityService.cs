@@ -1,4 +1,5 @@
 using Android.AccessibilityServices;
+using Android.App;
 using Android.Content;
 using Android.Views.Accessibility;
 
@@ -7,6 +8,9 @@ namespace KaizenMobileTimer.Platforms.Android.Services
     /// <summary>
     /// Brings the app back to the front whenever another app's window opens after time has run out.
     /// </summary>
+    [Service(Label = "Kaizen Timer", Permission = "android.permission.BIND_ACCESSIBILITY_SERVICE", Exported = true)]
+    [IntentFilter(["android.accessibilityservice.AccessibilityService"])]
+    [MetaData("android.accessibilityservice", Resource = "@xml/accessibility_service_config")]
     public class KaizenAccessibilityService : AccessibilityService
     {
         public static bool IsRunning { get; private set; }

@@ -1,0 +1,6 @@
+namespace KaizenMobileTimer;
+
+public class App : Application
+{
+    protected override Window CreateWindow(IActivationState? activationState) => new(new AppShell());
+}

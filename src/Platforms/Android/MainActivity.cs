@@ -1,0 +1,8 @@
+using Android.App;
+
+namespace KaizenMobileTimer;
+
+[Activity(MainLauncher = true)]
+public class MainActivity : MauiAppCompatActivity
+{
+}
