@@ -50,10 +50,9 @@ public class Intent : Java.Lang.Object
     public string? Action { get; private set; }
     public Net.Uri? Data { get; }
     public Type? Component { get; }
-    public ActivityFlags Flags { get; private set; }
 
     public Intent SetAction(string action) { Action = action; return this; }
-    public Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
+    public Intent AddFlags(ActivityFlags flags) => this;
     public Intent PutExtra(string name, object? value) { _extras[name] = value; return this; }
     public object? GetExtra(string name) => _extras.GetValueOrDefault(name);
     public int GetIntExtra(string name, int defaultValue) => _extras.GetValueOrDefault(name) as int? ?? defaultValue;
