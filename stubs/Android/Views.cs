@@ -23,7 +23,9 @@ public class View(Context? context) : Java.Lang.Object
     public ViewGroup.LayoutParams? LayoutParameters { get; set; }
     public Graphics.Drawables.Drawable? Background { get; set; }
     public float Elevation { get; set; }
+    public int Top { get; set; }
     public int Bottom { get; set; }
+    public View? Parent { get; internal set; }
     public TextAlignment TextAlignment { get; set; }
 
     public event EventHandler? Click;
@@ -44,7 +46,7 @@ public class View(Context? context) : Java.Lang.Object
 public class ViewGroup(Context? context) : View(context)
 {
     public List<View> Children { get; } = [];
-    public void AddView(View child) => Children.Add(child);
+    public void AddView(View child) { Children.Add(child); child.Parent = this; }
 
     public class LayoutParams(int width, int height)
     {

@@ -227,9 +227,9 @@ namespace KaizenMobileTimer.Platforms.Android.Services
                     // Delay lets keyboard fully appear before scrolling
                     pinInput.PostDelayed(() =>
                     {
-                        // Scrolls 200 dp past the input so the UNLOCK button under the row is not
-                        // hidden by the keyboard.
-                        root.SmoothScrollTo(0, pinInput.Bottom + Dp(context, 200));
+                        // Scrolls 200 dp past the input (its row's and card's offsets added, as Bottom
+                        // is relative to the row) so the UNLOCK button is not hidden by the keyboard.
+                        root.SmoothScrollTo(0, card.Top + ((global::Android.Views.View)pinInput.Parent!).Top + pinInput.Bottom + Dp(context, 200));
                     }, 300);
                 }
             };
