@@ -6,6 +6,8 @@ public class Context : Java.Lang.Object
     public const string DevicePolicyService = "device_policy";
     public const string AudioService = "audio";
     public const string NotificationService = "notification";
+    public const string PowerService = "power";
+    public const string WindowService = "window";
 
     public string? PackageName => Phone.PackageName;
     public Resources? Resources { get; } = new();
@@ -41,6 +43,7 @@ public class ComponentName(Context context, Java.Lang.Class cls) : Java.Lang.Obj
 public class Intent : Java.Lang.Object
 {
     public const string ActionBootCompleted = "android.intent.action.BOOT_COMPLETED";
+    public const string ActionLockedBootCompleted = "android.intent.action.LOCKED_BOOT_COMPLETED";
 
     readonly Dictionary<string, object?> _extras = [];
 

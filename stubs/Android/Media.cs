@@ -35,6 +35,8 @@ namespace Android.Provider
 
         public static class Secure
         {
+            public const string EnabledAccessibilityServices = "enabled_accessibility_services";
+
             public static string? GetString(Content.ContentResolver? resolver, string name) => Phone.SecureSettings.GetValueOrDefault(name);
         }
     }

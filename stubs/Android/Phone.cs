@@ -29,9 +29,9 @@ public static class Phone
     public static Dictionary<int, Notification> Notifications { get; } = [];
     public static object MainThread => Looper.MainLooper.Lock;
     public static object? Top => Screens.LastOrDefault();
-    public static WindowManager WindowManager => (WindowManager)SystemServices["window"];
-    public static Media.AudioManager Audio => (Media.AudioManager)SystemServices["audio"];
-    public static PowerManager Power => (PowerManager)SystemServices["power"];
+    public static WindowManager WindowManager => (WindowManager)SystemServices[Context.WindowService];
+    public static Media.AudioManager Audio => (Media.AudioManager)SystemServices[Context.AudioService];
+    public static PowerManager Power => (PowerManager)SystemServices[Context.PowerService];
 
     static IEnumerable<Type> Components => _applicationType.Assembly.GetTypes();
     public static Type? Launcher => Components.FirstOrDefault(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
@@ -46,7 +46,7 @@ public static class Phone
         _applicationType = applicationType;
         OverlayAllowed = false;
         SecureSettings.Clear();
-        SystemServices["audio"] = new Media.AudioManager();
+        SystemServices[Context.AudioService] = new Media.AudioManager();
         SystemServices[Context.DevicePolicyService] = new DevicePolicyManager();
         Microsoft.Maui.InMemoryPreferences.Install();
     }
@@ -65,12 +65,12 @@ public static class Phone
                          .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                          .Where(f => !f.IsInitOnly && !f.IsLiteral))
                 field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
-            SystemServices["window"] = new WindowManager();
-            SystemServices["power"] = new PowerManager();
-            SystemServices["notification"] = new NotificationManager();
+            SystemServices[Context.WindowService] = new WindowManager();
+            SystemServices[Context.PowerService] = new PowerManager();
+            SystemServices[Context.NotificationService] = new NotificationManager();
             App = (Application)Activator.CreateInstance(_applicationType, IntPtr.Zero, Runtime.JniHandleOwnership.DoNotTransfer)!;
             App.OnCreate();
-            foreach (var type in AccessibilityServices.Where(t => SecureSettings.GetValueOrDefault("enabled_accessibility_services", "").Contains(Flatten(t))))
+            foreach (var type in AccessibilityServices.Where(t => SecureSettings.GetValueOrDefault(Provider.Settings.Secure.EnabledAccessibilityServices, "").Contains(Flatten(t))))
                 Connect(type);
         }
     }
@@ -181,7 +181,7 @@ public static class Phone
         Provider.Settings.ActionAccessibilitySettings => Screen("Accessibility", "Downloaded apps",
             AccessibilityServices.Select(t => ($"Use {t.GetCustomAttribute<ServiceAttribute>()?.Label ?? t.Name}", (Action)(() =>
             {
-                SecureSettings["enabled_accessibility_services"] = $"{SecureSettings.GetValueOrDefault("enabled_accessibility_services")}:{Flatten(t)}".TrimStart(':');
+                SecureSettings[Provider.Settings.Secure.EnabledAccessibilityServices] = $"{SecureSettings.GetValueOrDefault(Provider.Settings.Secure.EnabledAccessibilityServices)}:{Flatten(t)}".TrimStart(':');
                 Connect(t);
             }))).ToArray()),
         _ => null,

@@ -17,7 +17,7 @@ public class BootReceiver : global::Android.Content.BroadcastReceiver
 
         // Accept both BOOT_COMPLETED and LOCKED_BOOT_COMPLETED
         if (intent?.Action != Intent.ActionBootCompleted
-            && intent?.Action != "android.intent.action.LOCKED_BOOT_COMPLETED")
+            && intent?.Action != Intent.ActionLockedBootCompleted)
         {
             return;
         }

@@ -88,7 +88,7 @@ namespace KaizenMobileTimer.Platforms.Android.Services
             // Wakes the screen and holds it bright for at most 600000 ms (10 minutes); the timeout
             // releases it on its own if HideOverlay is never called. Any failure is swallowed so
             // the lock panel still appears.
-            try { var pm = (global::Android.OS.PowerManager?)global::Android.App.Application.Context.GetSystemService("power"); _wakeLock = pm?.NewWakeLock(global::Android.OS.WakeLockFlags.ScreenBright | global::Android.OS.WakeLockFlags.AcquireCausesWakeup, "KaizenTimer:Overlay"); _wakeLock?.Acquire(600000); } catch { }
+            try { var pm = (global::Android.OS.PowerManager?)global::Android.App.Application.Context.GetSystemService(Context.PowerService); _wakeLock = pm?.NewWakeLock(global::Android.OS.WakeLockFlags.ScreenBright | global::Android.OS.WakeLockFlags.AcquireCausesWakeup, "KaizenTimer:Overlay"); _wakeLock?.Acquire(600000); } catch { }
             // The mute loop checks _isShowing on each tick, and its first tick is 500 ms away,
             // which gives the posted AddView below time to set the flag.
             if (OverlayForegroundService.MuteOnFinish) StartMuteEnforcer();
@@ -107,7 +107,7 @@ namespace KaizenMobileTimer.Platforms.Android.Services
                         return;
                     }
 
-                    _windowManager = context.GetSystemService("window")?.JavaCast<global::Android.Views.IWindowManager>();
+                    _windowManager = context.GetSystemService(Context.WindowService)?.JavaCast<global::Android.Views.IWindowManager>();
                     if (_windowManager == null) return;
                     _overlayView = CreateOverlayView(context);
                     // Full screen and NotTouchModal: touches are taken by this window rather than
@@ -382,7 +382,7 @@ namespace KaizenMobileTimer.Platforms.Android.Services
                     var context = global::Android.App.Application.Context;
                     if (!global::Android.Provider.Settings.CanDrawOverlays(context)) return;
 
-                    var wm = context.GetSystemService("window")?.JavaCast<global::Android.Views.IWindowManager>();
+                    var wm = context.GetSystemService(Context.WindowService)?.JavaCast<global::Android.Views.IWindowManager>();
                     if (wm == null) return;
 
                     _warningView = CreateWarningView(context, remainingSeconds);
@@ -423,7 +423,7 @@ namespace KaizenMobileTimer.Platforms.Android.Services
                 if (!_isShowing) return;
                 try
                 {
-                    var audio = (global::Android.Media.AudioManager?)global::Android.App.Application.Context.GetSystemService("audio");
+                    var audio = (global::Android.Media.AudioManager?)global::Android.App.Application.Context.GetSystemService(Context.AudioService);
                     if (audio != null && audio.GetStreamVolume(global::Android.Media.Stream.Music) > 0)
                         audio.SetStreamVolume(global::Android.Media.Stream.Music, 0, global::Android.Media.VolumeNotificationFlags.RemoveSoundAndVibrate);
                 }
@@ -452,7 +452,7 @@ namespace KaizenMobileTimer.Platforms.Android.Services
                 {
                     try
                     {
-                        var wm = global::Android.App.Application.Context.GetSystemService("window")
+                        var wm = global::Android.App.Application.Context.GetSystemService(Context.WindowService)
                             ?.JavaCast<global::Android.Views.IWindowManager>();
                         wm?.RemoveView(_warningView);
                     }

@@ -58,7 +58,7 @@ namespace KaizenMobileTimer.Platforms.Android.Services
         {
             var ctx = global::Android.App.Application.Context;
             var enabledServices = global::Android.Provider.Settings.Secure.GetString(
-                ctx.ContentResolver, "enabled_accessibility_services");
+                ctx.ContentResolver, global::Android.Provider.Settings.Secure.EnabledAccessibilityServices);
             // A substring check on the system's list of enabled services; a null list counts as
             // disabled.
             return enabledServices?.Contains(ctx.PackageName ?? "") == true;
