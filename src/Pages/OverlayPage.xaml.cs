@@ -25,7 +25,7 @@ public partial class OverlayPage : ContentPage
         {
             // Waits 300 ms after focus before centring the PIN entry, so the scroll runs after
             // focus handling.
-            await System.Threading.Tasks.Task.Delay(300);
+            await Task.Delay(300);
             await MainScroll.ScrollToAsync(PinEntry, ScrollToPosition.Center, animated: true);
         }
     }

@@ -6,8 +6,6 @@ using Android.Graphics.Drawables;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
-using Android.Net;
-using Android.Provider;
 using Microsoft.Extensions.DependencyInjection;
 using GravityFlags = Android.Views.GravityFlags;
 using WindowManagerTypes = Android.Views.WindowManagerTypes;
@@ -16,7 +14,6 @@ using Orientation = Android.Widget.Orientation;
 using TextAlignment = Android.Views.TextAlignment;
 using ScrollView = Android.Widget.ScrollView;
 using Button = Android.Widget.Button;
-using AndroidColor = Android.Graphics.Color;
 
 namespace KaizenMobileTimer.Platforms.Android.Services
 {
@@ -103,7 +100,7 @@ namespace KaizenMobileTimer.Platforms.Android.Services
                     // screen, so it is used instead of failing silently.
                     if (!global::Android.Provider.Settings.CanDrawOverlays(context))
                     {
-                        global::Microsoft.Maui.Controls.Shell.Current.GoToAsync("OverlayPage");
+                        Shell.Current.GoToAsync("OverlayPage");
                         return;
                     }
 
@@ -131,7 +128,7 @@ namespace KaizenMobileTimer.Platforms.Android.Services
                 catch (Exception)
                 {
                     // Overlay permission denied — fallback to in-app overlay
-                    global::Microsoft.Maui.Controls.Shell.Current.GoToAsync("OverlayPage");
+                    Shell.Current.GoToAsync("OverlayPage");
                 }
             });
         }
@@ -246,7 +243,7 @@ namespace KaizenMobileTimer.Platforms.Android.Services
                     HideOverlay();
                     MainThread.BeginInvokeOnMainThread(() =>
                     {
-                        (Microsoft.Maui.IPlatformApplication.Current?.Services.GetService<KaizenMobileTimer.ViewModels.TimerViewModel>())?.ResetToSetup();
+                        IPlatformApplication.Current?.Services.GetService<ViewModels.TimerViewModel>()?.ResetToSetup();
                     });
                 }
                 else
